@@ -1,0 +1,17 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PortalEntity : MonoBehaviour
+{
+    public Camera portalCamera;
+
+    public MeshRenderer portalRenderer;
+
+    public GameObject portalEnterCollider;
+
+    public GameObject portalExitCollider;
+
+    public GameObject portalWorkspace;
+
+    public GameObject previousWorkspace;
+}
