@@ -1,0 +1,50 @@
+// Stand-in for Unity's UI packages: UnityEngine.UI, UnityEngine.Events, TextMeshPro, and the SceneManagement namespace
+// that the scripts import. The event system's click is in Engine.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public class UnityEvent
+    {
+        // listeners added at run time are not serialized: a clone starts without them
+        [NonSerialized] List<UnityAction> calls;
+
+        public void AddListener(UnityAction call) => (calls ??= new()).Add(call);
+        public void Invoke() { foreach (var call in calls?.ToList() ?? new()) call(); }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Image : MonoBehaviour
+    {
+        public Sprite sprite;
+    }
+
+    public class Button : MonoBehaviour
+    {
+        public Image image;
+        public ButtonClickedEvent onClick = new();
+
+        public class ButtonClickedEvent : UnityEvent { }
+    }
+}
+
+namespace TMPro
+{
+    public class TMP_InputField : UnityEngine.MonoBehaviour
+    {
+        public string text = "";
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    // the scripts import the namespace and call nothing in it
+    public static class SceneManager { }
+}
