@@ -312,6 +312,8 @@ public class CameraController : MonoBehaviour
 
     public void TeleportTo(Vector3 position)
     {
+        targetPosition = position;
+        rb.position = position;
     }
 
     private void OnCollisionStay(Collision collision) {
