@@ -18,7 +18,6 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);
         public static Vector2 operator *(float d, Vector2 a) => a * d;
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Math.Clamp(t, 0, 1);
-        public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
     public struct Vector3

@@ -10,12 +10,12 @@ namespace UnityEngine
     public enum RigidbodyInterpolation { None, Interpolate }
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         public bool enabled = true;
         public bool isTrigger;
 
-        public virtual Bounds bounds => new(transform.position, Vector3.zero);
+        public abstract Bounds bounds { get; }
     }
 
     public class BoxCollider : Collider
@@ -71,12 +71,11 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public Vector3 point, normal;
+        public Vector3 normal;
     }
 
     public class Collision
     {
-        public Collider collider;
         public ContactPoint[] contacts;
     }
 
@@ -151,7 +150,7 @@ namespace UnityEngine
                     }
                     else
                         foreach (var behaviour in own.gameObject.components.OfType<MonoBehaviour>())
-                            Engine.Send(behaviour, "OnCollisionStay", new Collision { collider = other, contacts = new[] { new ContactPoint { normal = normal } } });
+                            Engine.Send(behaviour, "OnCollisionStay", new Collision { contacts = new[] { new ContactPoint { normal = normal } } });
                 }
             }
             foreach (var pair in triggering.Where(p => !now.Contains(p))) Notify(pair, "OnTriggerExit");
