@@ -113,15 +113,14 @@ namespace UnityEngine
                 var normal = Vector3.zero;
                 for (int i = 0; i < 3 && near <= far; i++)
                 {
-                    var axis = i == 0 ? Vector3.right : i == 1 ? Vector3.up : Vector3.forward;
                     if (MathF.Abs(direction[i]) < 1e-9f)
                     {
                         if (origin[i] < box.min[i] || origin[i] > box.max[i]) (near, far) = (1, 0);
                         continue;
                     }
                     float enter = (box.min[i] - origin[i]) / direction[i], exit = (box.max[i] - origin[i]) / direction[i];
-                    var side = -axis;
-                    if (enter > exit) (enter, exit, side) = (exit, enter, axis);
+                    var side = -Axis(i);
+                    if (enter > exit) (enter, exit, side) = (exit, enter, Axis(i));
                     if (enter > near) (near, normal) = (enter, side);
                     far = MathF.Min(far, exit);
                 }
@@ -174,10 +173,12 @@ namespace UnityEngine
                 if (depth <= 0) return false;
                 if (depth >= least) continue;
                 least = depth;
-                normal = (i == 0 ? Vector3.right : i == 1 ? Vector3.up : Vector3.forward) * (a.center[i] < b.center[i] ? -1 : 1);
+                normal = Axis(i) * (a.center[i] < b.center[i] ? -1 : 1);
             }
             return true;
         }
+
+        static Vector3 Axis(int i) => i == 0 ? Vector3.right : i == 1 ? Vector3.up : Vector3.forward;
 
         internal static void Reset() => triggering.Clear();
     }
