@@ -49,7 +49,7 @@ public class TrackpadWindowTests : Play
     }
 
     [Fact]
-    public void CarriedWindowComesInFrontOfTheOneItOverlapsAndPushesItBack()
+    public void CarriedWindowComesInFrontOfTheOneItOverlapsAndGoesBackToItsDepthWhenTheOtherIsTaken()
     {
         Run("down Alpha1", "up Alpha1");
         var other = GameObject.Find("Browser(Clone)");
@@ -57,5 +57,11 @@ public class TrackpadWindowTests : Play
 
         Assert.Equal(-20, Document.transform.position.z, 3);
         Assert.Equal(-8, other.transform.position.z, 3);
+
+        Run("frames 30");
+        Click(Header(other.GetComponent<WindowEntity>()));
+        Run("frames 30");
+        Assert.Same(Player.transform, other.transform.parent);
+        Assert.Equal(0, Document.transform.position.z, 3);
     }
 }

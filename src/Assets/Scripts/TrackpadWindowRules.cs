@@ -119,7 +119,7 @@ public class TrackpadWindowRules : MonoBehaviour
 
             lastTapTime = 0;
 
-            StartCoroutine(WaitForOldPosition(activeWindow));
+            StartCoroutine(WaitForOldPosition(activeWindow, positionZ));
 
             StartCoroutine(SetCollider(activeWindow, true));
             
@@ -132,7 +132,7 @@ public class TrackpadWindowRules : MonoBehaviour
         }
     }
 
-    private IEnumerator WaitForOldPosition(WindowEntity window)
+    private IEnumerator WaitForOldPosition(WindowEntity window, float positionZ)
     {
         while (window != null)
         {
