@@ -1,5 +1,5 @@
-// Stand-in for Unity's UI packages: UnityEngine.UI, UnityEngine.Events, TextMeshPro, and the SceneManagement namespace
-// that the scripts import. The event system's click is in Engine.
+// Stand-in for Unity's UI packages: UnityEngine.UI, UnityEngine.Events, and TextMeshPro.
+// The event system's click is in Engine.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,10 +41,4 @@ namespace TMPro
     {
         public string text = "";
     }
-}
-
-namespace UnityEngine.SceneManagement
-{
-    // the scripts import the namespace and call nothing in it
-    public static class SceneManager { }
 }
