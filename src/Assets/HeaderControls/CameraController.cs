@@ -279,11 +279,7 @@ public class CameraController : MonoBehaviour
         }
 
         if (hit.collider.CompareTag("Ground")) {
-            return new Vector3(
-                hit.point.x,
-                hit.point.y,
-                hit.point.z
-            );
+            return hit.point;
         }
 
         return newPosition;

@@ -20,7 +20,7 @@ public class CursorController : MonoBehaviour
                         
                         Cursor.SetCursor(
                             cursorImages[index],
-                            new Vector2(targetCursor.x, targetCursor.y),
+                            targetCursor,
                             CursorMode.Auto
                         );
 

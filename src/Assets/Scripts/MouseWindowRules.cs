@@ -29,7 +29,6 @@ public class MouseWindowRules : MonoBehaviour
     {
         gameManager = GetComponent<GameManager>();
         cameraController = GameObject.FindWithTag("Player").GetComponent<CameraController>();
-        gameManager = GetComponent<GameManager>();
         borderMask = LayerMask.GetMask("Header");
     }
 
@@ -84,7 +83,7 @@ public class MouseWindowRules : MonoBehaviour
 
         if (hit != null) 
         {
-            newActiveWindow = hit != null ? hit.Value.collider.transform.parent.gameObject.GetComponent<WindowEntity>() : null;
+            newActiveWindow = hit.Value.collider.transform.parent.gameObject.GetComponent<WindowEntity>();
         }
 
         if (activeWindow != newActiveWindow) 

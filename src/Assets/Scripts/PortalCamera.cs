@@ -10,7 +10,7 @@ public class PortalCamera : MonoBehaviour
     void Start()
     { 
         Transform player = GameObject.FindGameObjectWithTag("Player").transform;
-        playerCamera = player.GetChild(0).transform;
+        playerCamera = player.GetChild(0);
     }
 
     void Update()

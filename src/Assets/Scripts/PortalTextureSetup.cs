@@ -10,7 +10,7 @@ public class PortalTextureSetup : MonoBehaviour
     {
         portalEntity = GetComponent<PortalEntity>();
         portalCamera = portalEntity.portalCamera;
-        rendererPlane = portalEntity.portalRenderer.GetComponent<MeshRenderer>();
+        rendererPlane = portalEntity.portalRenderer;
     }
 
     void Start()

@@ -54,7 +54,7 @@ public class TrackpadWindowRules : MonoBehaviour
 
         if (hit != null) 
         {
-            newActiveWindow = hit != null ? hit.Value.collider.transform.parent.gameObject.GetComponent<WindowEntity>() : null;
+            newActiveWindow = hit.Value.collider.transform.parent.gameObject.GetComponent<WindowEntity>();
         }
 
         if (activeWindow != newActiveWindow) 
@@ -78,7 +78,7 @@ public class TrackpadWindowRules : MonoBehaviour
             return;
         }
 
-        if (activeWindow.transform.parent.CompareTag(activeWindow.workspaceEntity.tag) && !isDoubleTap)
+        if (activeWindow.transform.parent.CompareTag(activeWindow.workspaceEntity.tag))
         { 
             positionZ = activeWindow.transform.position.z;
         }
@@ -173,7 +173,7 @@ public class TrackpadWindowRules : MonoBehaviour
     {
         if (activeWindow != null && !isDoubleTap && activeWindow.transform.parent.CompareTag("Player"))
         {
-            Vector3 origin = new Vector3(activeWindow.transform.position.x, activeWindow.transform.position.y, activeWindow.transform.position.z);
+            Vector3 origin = activeWindow.transform.position;
             Vector3 direction = -activeWindow.transform.forward * 100;
             Debug.DrawRay(origin, direction, Color.red);
 

@@ -161,7 +161,7 @@ public class WindowResizing : MonoBehaviour
     {
         foreach (Transform child in windowEntity.headerEntity.transform) 
         {
-            child.transform.localScale = new Vector3(1 / windowEntity.transform.localScale.x, 1, windowEntity.transform.localScale.z);
+            child.localScale = new Vector3(1 / windowEntity.transform.localScale.x, 1, windowEntity.transform.localScale.z);
         }
     }
 

@@ -105,7 +105,7 @@ public class ControlWindow : MonoBehaviour
 
         // control window uis need to not scale
         foreach (Transform uiTransform in windowEntity.headerEntity.transform) {
-            uiTransform.transform.localScale = previousScaleForUi;
+            uiTransform.localScale = previousScaleForUi;
         }
     }
 }
