@@ -13,7 +13,7 @@ public class InstantiateWindowController : MonoBehaviour
 
     [SerializeField] private float zOffeset;
     private const int ceilingIncrement = 2000;
-    private Vector3 lastInsntiatedPosition = new Vector3(0, ceilingIncrement, 0);
+    private Vector3 lastInstantiatedPosition = new Vector3(0, ceilingIncrement, 0);
 
     private GameManager gameManager;
 

@@ -6,7 +6,7 @@ public class MouseWindowRules : MonoBehaviour
     CameraController cameraController;
     GameManager gameManager;
     Ray ray;
-    int borderMask;
+    int headerMask;
 
     float timeThreshold = 0.5f;
     private float lastTapTime;
@@ -29,7 +29,7 @@ public class MouseWindowRules : MonoBehaviour
     {
         gameManager = GetComponent<GameManager>();
         cameraController = GameObject.FindWithTag("Player").GetComponent<CameraController>();
-        borderMask = LayerMask.GetMask("Header");
+        headerMask = LayerMask.GetMask("Header");
     }
 
     void Update()
@@ -40,7 +40,7 @@ public class MouseWindowRules : MonoBehaviour
         {
             if (Mouse.current.leftButton.wasPressedThisFrame && gameManager.cursorController.isDefaultCursor) 
             {
-                if (Physics.Raycast(ray, out var hit, Mathf.Infinity, borderMask) && hit.collider.CompareTag("Header"))
+                if (Physics.Raycast(ray, out var hit, Mathf.Infinity, headerMask) && hit.collider.CompareTag("Header"))
                 {
                     SetActiveWindow(hit);
                     return;

@@ -7,7 +7,7 @@ public class TrackpadWindowRules : MonoBehaviour
     CameraController cameraController;
     GameManager gameManager;
     Ray ray;
-    int headerBorderMask;
+    int headerMask;
 
     float timeThreshold = 0.5f;
     private float lastTapTime;
@@ -26,7 +26,7 @@ public class TrackpadWindowRules : MonoBehaviour
     {
         gameManager = GetComponent<GameManager>();
         cameraController = GameObject.FindWithTag("Player").GetComponent<CameraController>();
-        headerBorderMask = LayerMask.GetMask("Header");
+        headerMask = LayerMask.GetMask("Header");
     }
 
     void Update()
@@ -38,7 +38,7 @@ public class TrackpadWindowRules : MonoBehaviour
             if (Mouse.current.leftButton.wasPressedThisFrame && cameraController.inputState == InputState.Trackpad 
             && gameManager.cursorController.isDefaultCursor) 
             {
-                if (Physics.Raycast(ray, out var hit, Mathf.Infinity, headerBorderMask) && hit.collider.CompareTag("Header"))
+                if (Physics.Raycast(ray, out var hit, Mathf.Infinity, headerMask) && hit.collider.CompareTag("Header"))
                 {
                     SetActiveWindow(hit);
                 }

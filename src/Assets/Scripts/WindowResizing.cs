@@ -145,14 +145,14 @@ public class WindowResizing : MonoBehaviour
 
     private void SetHeaderParentSize(Vector3 newScale, Vector3 newPos) 
     {
-        var initialScale = windowEntity.transform.localScale;
-        var initialPos = windowEntity.transform.position;
+        var currentScale = windowEntity.transform.localScale;
+        var currentPos = windowEntity.transform.position;
 
-        initialScale = Vector3.Lerp(initialScale, newScale, Time.deltaTime * 100f);
-        initialPos = Vector3.Lerp(initialPos, newPos, Time.deltaTime * 100f);
+        currentScale = Vector3.Lerp(currentScale, newScale, Time.deltaTime * 100f);
+        currentPos = Vector3.Lerp(currentPos, newPos, Time.deltaTime * 100f);
 
-        windowEntity.transform.localScale = initialScale;
-        windowEntity.transform.position = initialPos;
+        windowEntity.transform.localScale = currentScale;
+        windowEntity.transform.position = currentPos;
 
         windowEntity.headerEntity.transform.localScale = new Vector3(1, 1 / windowEntity.transform.localScale.y, windowEntity.transform.localScale.z);
     }

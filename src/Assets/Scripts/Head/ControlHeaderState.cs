@@ -5,7 +5,7 @@ public class ControlHeaderState : MonoBehaviour
     CameraController cameraController;
     GameManager gameManager;
     Ray ray;
-    int controlBorderMask;
+    int controlWindowMask;
 
     public WindowEntity currentWindowEntity;
 
@@ -15,14 +15,14 @@ public class ControlHeaderState : MonoBehaviour
     {
         gameManager = GetComponent<GameManager>();
         cameraController = GameObject.FindWithTag("Player").GetComponent<CameraController>();
-        controlBorderMask = LayerMask.GetMask("ControlWindow");
+        controlWindowMask = LayerMask.GetMask("ControlWindow");
     }
 
     void Update()
     {
         ray = cameraController.mainCamera.ScreenPointToRay(Input.mousePosition);
 
-        if (Physics.Raycast(ray, out var hit, Mathf.Infinity, controlBorderMask))
+        if (Physics.Raycast(ray, out var hit, Mathf.Infinity, controlWindowMask))
         {
             ControlWindow controlWindow = hit.collider.GetComponent<ControlWindow>();
 

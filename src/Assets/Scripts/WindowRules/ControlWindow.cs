@@ -98,10 +98,10 @@ public class ControlWindow : MonoBehaviour
     private void SetUiScale() {
         // after the transfrom done -> modify the x, y scales for the headers to their original scale
         var previousScaleForUi = (gameManager.controlHeaderState.isFullScreen) ? Vector3.one : previousUiScale;
-        var previousScaleForHeaderP = (gameManager.controlHeaderState.isFullScreen) ? Vector3.one : previousHeaderPanelScale;
+        var previousScaleForHeaderPanel = (gameManager.controlHeaderState.isFullScreen) ? Vector3.one : previousHeaderPanelScale;
 
         // ui scales for header only
-        windowEntity.headerEntity.transform.localScale = previousScaleForHeaderP;
+        windowEntity.headerEntity.transform.localScale = previousScaleForHeaderPanel;
 
         // control window uis need to not scale
         foreach (Transform uiTransform in windowEntity.headerEntity.transform) {
