@@ -1,4 +1,4 @@
-// The host's part: the typed commands of shared/design.md. Each input command runs one frame; `show` prints the state.
+// The host's part: the typed commands that the README lists. Each input command runs one frame; `show` prints the state.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
